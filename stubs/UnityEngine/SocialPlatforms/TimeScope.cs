@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's TimeScope: the time span of a leaderboard.
+namespace UnityEngine.SocialPlatforms
+{
+    public enum TimeScope
+    {
+        Today,
+        Week,
+        AllTime,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine's TextureFormat: the pixel format of a texture.
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        ARGB32 = 5,
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Unity engine's WaitForEndOfFrame: a coroutine resumes after the frame's LateUpdate.
+namespace UnityEngine
+{
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+}
