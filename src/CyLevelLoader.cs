@@ -283,7 +283,7 @@ public class CyLevelLoader
             CyLevelFormat.Part activePart = null;
 
             if (_isLevelStart &&
-                CyMain.LevelController.CurrentPhaseId == LevelPhaseID.LEVEL_START)
+                CyMain.LevelController.CurrentPhaseId == CyPhaseId.PHASE_1)
             {
                 activePart = SelectLevelStartPart(desc, query);
             }
@@ -553,7 +553,7 @@ public class CyLevelLoader
                         //      +--+
                         else if (i == 11)
                         {
-                            blockType = BlockType.SYSTEM_DEFAULT_COUNT;
+                            blockType = BlockType.SYSTEM_DEFAULT_COUNT + 3;
                             blockColor = new Color32( 0, 255, 0, 0 );
                         }                        
                     }

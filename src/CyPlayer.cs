@@ -177,7 +177,7 @@ public class CyPlayer : BaseBehaviour
 
     private void Update()
     {
-        if (CyMain.IsPaused(PauseFlag.GAMEPLAY))
+        if (CyMain.IsPaused(CyPauseFlag.PLAYER))
         {
             return;
         }

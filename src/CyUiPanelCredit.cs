@@ -21,8 +21,8 @@ public class CyUiPanelCredit : Uzu.UiPanel
 		CyMain.LevelController.StartLevel();
         CyMain.LevelController.LoadMenuBlockConfig();
         
-		CyMain.Unpause(CyPauseIds.INPUT);
-		CyMain.Pause(CyPauseIds.PLAYER);
+		CyMain.Unpause(CyPauseFlag.INPUT);
+		CyMain.Pause(CyPauseFlag.PLAYER);
 
         CyPlayerMgr.LocalPlayer.SetModelVisibility(true);
 		CyPlayerMgr.LocalPlayer.SetTrailEffectVisibility(true);
@@ -31,7 +31,7 @@ public class CyUiPanelCredit : Uzu.UiPanel
 	public override void OnDeactivate()
 	{
 		// Pauses the input that OnActivate unpaused.
-		CyMain.Pause(CyPauseIds.INPUT);
+		CyMain.Pause(CyPauseFlag.INPUT);
 	}
 
 	public override void OnUpdate()

@@ -45,6 +45,7 @@ public class CyUiPanelMain : UiPanel
 	private CyUiNavHelper _navHelper;
 
 	private bool _isFirstDisplay;
+	private bool _isRatePromptPending;
 
 	//////////////////////////////////////////////////////////////////////////////
 	// MEMBER METHODS
@@ -116,6 +117,9 @@ public class CyUiPanelMain : UiPanel
 		if (_isFirstDisplay)
 		{
 			_isFirstDisplay = false;
+			// The prompt waits for OnUpdate, when the window's nav group has started and has a
+			// selection for the dialog to restore on close.
+			_isRatePromptPending = (CyMain.Prefs.GetAppStartupCount() == CyApp.STARTUP_COUNT_UNTIL_RATE_PROMPT);
 		}
 
 		if (CyRecordingService.IsFaceCamEnabled())
@@ -196,6 +200,13 @@ public class CyUiPanelMain : UiPanel
 	{
 		if (IsDialogOpen())
 			return;
+
+		if (_isRatePromptPending)
+		{
+			_isRatePromptPending = false;
+			CyUiUtil.ShowRateAppDialog(_quitDialog, this.OnDialogOpen, this.OnRateDialogClose);
+			return;
+		}
 
 		if (CyUiUtil.CheckSelectButton())
 		{

@@ -130,7 +130,7 @@ public class CyUiPanelResult : UiPanel
         // Button icons
         RefreshIcons();
 
-        CyMain.Unpause(G.UnpauseReg.GAME_OVER);
+        CyMain.Unpause(CyPauseFlag.LEVEL_EFFECT);
         CyMain.LevelEffectController.ActivateGrayscale();
 
         if (CyMain.Prefs.IsRecordReplayEnabled() && CyMain.Prefs.IsRecordFaceCamEnabled() && !CyRecordingService.IsFaceCamEnabled()) {
@@ -141,10 +141,10 @@ public class CyUiPanelResult : UiPanel
     public override void OnDeactivate()
     {
 
-        CyMain.Unpause(G.UnpauseReg.PANEL_ACTIVATION);
+        CyMain.Unpause(CyPauseFlag.FRAME);
 
         // External Services Stuff
-        CyMain.Unpause(G.UnpauseReg.EXT_SVC_1);
+        CyMain.Unpause(CyPauseFlag.MATRIX_RAIN);
 
         CyRecordingService.UnregisterFaceCamPermissionCallback(OnFaceCamRecordingPermissions);
     }

@@ -20,9 +20,4 @@ public class ACAudioSourceHandle
 
     // False once the clip was stopped.
     public bool IsValid { get; internal set; }
-
-    public bool IsMute
-    {
-        get { return ACSoundMgr.IsMute; }
-    }
 }

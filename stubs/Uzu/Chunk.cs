@@ -1,11 +1,10 @@
-// Stand-in for the Uzu framework's Chunk: a loaded box of blocks; nothing is drawn, so a rebuild only clears a flag.
+// Stand-in for the Uzu framework's Chunk: a loaded box of blocks; nothing is drawn, so a rebuild does nothing.
 namespace Uzu
 {
     public class Chunk
     {
         private VectorI3 _chunkIndex;
         private BlockContainer _blocks;
-        private bool _isRebuildRequested;
 
         public Chunk(VectorI3 chunkIndex, VectorI3 sizeInBlocks)
         {
@@ -23,19 +22,12 @@ namespace Uzu
             get { return _blocks; }
         }
 
-        public bool IsRebuildRequested
-        {
-            get { return _isRebuildRequested; }
-        }
-
         public void RequestRebuild()
         {
-            _isRebuildRequested = true;
         }
 
         public void Rebuild()
         {
-            _isRebuildRequested = false;
         }
     }
 }

@@ -19,16 +19,6 @@ namespace Uzu
         private DynamicBlockSpawnerConfig _config;
         private List<SpawnedBlock> _blocks = new List<SpawnedBlock>();
 
-        public int BlockCount
-        {
-            get { return _blocks.Count; }
-        }
-
-        public SpawnedBlock GetBlock(int index)
-        {
-            return _blocks[index];
-        }
-
         // The object gets a Renderer holding the material; every block would be drawn through it.
         public void Initialize(DynamicBlockSpawnerConfig config)
         {

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using Xunit;
+
+// The engine's state is static: one game at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game through the host in a fresh prefs folder and stops it afterwards.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "cygame-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        GameHost.Start(DataPath);
+    }
+
+    public void Dispose()
+    {
+        GameHost.Stop();
+        Directory.Delete(DataPath, true);
+    }
+
+    // Runs the commands and answers the screen printed after the last one.
+    protected static string Run(params string[] commands)
+    {
+        string screen = GameHost.Screen();
+        foreach (string command in commands)
+        {
+            screen = GameHost.Command(command);
+        }
+        return screen;
+    }
+
+    protected void Restart()
+    {
+        GameHost.Stop();
+        GameHost.Start(DataPath);
+    }
+}
