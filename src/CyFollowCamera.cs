@@ -100,6 +100,11 @@ public class CyFollowCamera : BaseBehaviour
 	private void OnLevelLoad(CyLevelEvent.LevelLoadContext context)
 	{
 		_cameraRotator.CurrentCameraParam = CyMain.LevelController.CurrentLevelCameraParam;
+
+		// Behind the player's start at once: the level controller places the chunk window from here
+		// before the next LateUpdate.
+		Vector3 pos = CachedXform.localPosition;
+		CachedXform.localPosition = new Vector3(pos.x, pos.y, _target.localPosition.z - _followOffset);
 	}
 	
 	private void OnLevelStart(CyLevelEvent.LevelStartContext context)

@@ -62,6 +62,11 @@ public class CyPlayer : BaseBehaviour
         _forwardMoveMode = ForwardMoveMode.MOVE_WITH_BPM;
         _isLerpingForwardMoveSpeed = false;
         SetSpeed(levelHeader);
+
+        // Back to the start, as CySimplePlayer.Reset does: the camera follows this position, and the
+        // chunk window follows the camera, before the next movement update.
+        Vector3 localPos = CachedXform.localPosition;
+        CachedXform.localPosition = new Vector3(localPos.x, localPos.y, 5f);
     }
 
     public float CurrentAngle
