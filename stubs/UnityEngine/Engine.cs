@@ -105,7 +105,8 @@ namespace UnityEngine
                     MonoBehaviour.SendEngineMessage(mb, "Start");
                 }
             }
-            SendToStarted(behaviours, "Update");
+            // As the engine, scripts enabled during Update get their first Update on the next frame.
+            SendToStarted(behaviours.FindAll(mb => mb._started && IsLive(mb)), "Update");
             RunInvokes();
             RunCoroutines(false);
             FlushDestroys();
