@@ -187,7 +187,10 @@ public static class MainScene
             Button("Button-Instructions", window, "HOW TO PLAY"),
             Button("Button-Credits", window, "CREDITS"),
             Button("Button-InApp", window, "SUPPORT US"),
-            achievements = Button("Button-Achievements", window, "ACHIEVEMENTS"));
+            achievements = Button("Button-Achievements", window, "ACHIEVEMENTS"),
+            Button("Button-Rate", window, "RATE"),
+            Button("Button-Feedback", window, "FEEDBACK"),
+            Button("Button-EveryPlayWatch", window, "WATCH REPLAYS"));
         Set(panel, "_gameCenterIconSprite", Sprite("Icon", achievements.gameObject, ""));
         _customModelObjects.Add(Button("Button-Editor", window, "EDITOR").gameObject);
         Set(main, "_debugOptionsButton", Button("Button-DebugOptions", window, "DEBUG OPTIONS").gameObject);
@@ -272,7 +275,6 @@ public static class MainScene
         CyUiNavItem share = Button("Button-EveryPlayShare", window, "REPLAY");
         Set(panel, "_replayIconObject", Sprite("ReplayIcon", share.gameObject, "").gameObject);
         Set(panel, "_shareAndReplayIconObject", Sprite("ShareAndReplayIcon", share.gameObject, "").gameObject);
-        _socialShareObjects.Add(share.gameObject);
         _socialShareObjects.Add(Button("Button-Facebook", window, "FACEBOOK").gameObject);
         _socialShareObjects.Add(Button("Button-Twitter", window, "TWITTER").gameObject);
         Set(panel, "_comingSoonDialog", Dialog("Dialog-ComingSoon", go, false));
@@ -291,6 +293,8 @@ public static class MainScene
         Nav(true,
             Button("Button-Controls", window, "CONTROLS"),
             Button("Button-Sound", window, "SOUND"),
+            Button("Button-RecordReplays", window, "RECORD REPLAYS"),
+            Button("Button-RecordFaceCam", window, "RECORD FACE CAM"),
             Button("Button-Display", window, "DISPLAY"),
             Button("Button-Reset", window, "RESET SCORES"),
             Button("Button-Back", window, "BACK"));
