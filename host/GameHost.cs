@@ -130,6 +130,23 @@ public static class GameHost
         Engine.Step();
     }
 
+    // An open dialog covers the screen, as its backdrop would: only its own buttons take a press.
+    private static bool IsBehindDialog(GameObject target)
+    {
+        if (UnityEngine.Object.FindObjectsOfType<CyUiDialogBox2>().Length == 0)
+        {
+            return false;
+        }
+        for (Transform t = target.transform; t != null; t = t.parent)
+        {
+            if (t.gameObject.GetComponent<CyUiDialogBox2>() != null)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
     // A touch on the widget: the press, a frame, the release (if it is still there), a frame.
     private static bool Press(string name)
     {
@@ -147,7 +164,7 @@ public static class GameHost
         {
             target = GameObject.Find(name);
         }
-        if (target == null)
+        if (target == null || IsBehindDialog(target))
         {
             return false;
         }

@@ -37,7 +37,11 @@ public static class ScreenText
         {
             buttons.Add(widget.name);
         }
-        text.AppendLine("buttons: " + string.Join(", ", buttons));
+        // An open dialog covers the panel's buttons; its own are listed with it.
+        if (dialogs.Count == 0)
+        {
+            text.AppendLine("buttons: " + string.Join(", ", buttons));
+        }
 
         foreach (CyUiDialogBox2 dialog in dialogs)
         {
