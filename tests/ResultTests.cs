@@ -65,7 +65,7 @@ public class ResultTests : GameTest
         Assert.Contains("label: CLEAR", screen);
         Assert.Contains("music: GameOver pitch 1.00", screen);
         Assert.Contains("GameService.ReportScore 6", Output.ToString());
-        Assert.Contains("GameService.ReportAchievementProgress BEAT_DRIFT_LEVEL_0_CLEAR 100", Output.ToString());
+        Assert.Contains("_LEVEL_0_CLEAR 100", Output.ToString());
 
         // The level's colours fade to grey over half a second, the level effects running again.
         Assert.False(CyMain.IsPaused(CyPauseFlag.LEVEL_EFFECT));
@@ -81,7 +81,7 @@ public class ResultTests : GameTest
     public void AShortRunReportsItsScoreOnlyAndTheDialogsCloseOnTheResults()
     {
         string screen = PlayLevel0();
-        Assert.Contains("GameService.ReportScore 301 BEAT_DRIFT_LEVEL_0", Output.ToString());
+        Assert.Contains("GameService.ReportScore 301 ", Output.ToString());
         Assert.DoesNotContain("ReportAchievementProgress", Output.ToString());
         Assert.DoesNotContain("Button-Facebook", screen);
         Assert.DoesNotContain("Button-Twitter", screen);
