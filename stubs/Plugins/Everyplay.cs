@@ -6,9 +6,6 @@ public static class Everyplay
     public enum FaceCamPreviewOrigin
     {
         TopLeft,
-        TopRight,
-        BottomLeft,
-        BottomRight,
     }
 
     public delegate void FaceCamRecordingPermissionDelegate(bool granted);
