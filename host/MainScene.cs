@@ -70,7 +70,10 @@ public static class MainScene
         CyPlayer cyPlayer = player.AddComponent<CyPlayer>();
         Set(cyPlayer, "_deathBlockMaterial", NewMaterial("DeathBlock"));
         Set(cyPlayer, "_playerModelRoot", modelRoot);
-        Set(cyPlayer, "_trailEffect", Obj("Trail", player));
+        GameObject trail = Obj("Trail", player);
+        // The trail beats with the music in play, as the title does on the menu.
+        trail.AddComponent<CyScalePulse>();
+        Set(cyPlayer, "_trailEffect", trail);
         _simplePlayer = player.AddComponent<CySimplePlayer>();
         return player;
     }
