@@ -1,75 +1,11 @@
 using System;
 using UnityEngine;
-using System.Collections.Generic;
-using Uzu;
 
 /// <summary>
-/// Per-level colour of the wall pattern for each phase and for hyper, filled in through the
-/// inspector.
+/// Per-level colour of the wall pattern for each phase and for hyper.
 /// </summary>
-public class CyLevelEffectPatternData : BaseBehaviour
+public class CyLevelEffectPatternData : CyLevelEffectData<CyLevelEffectPatternData.PhaseDesc, CyLevelEffectPatternData.HyperDesc>
 {
-	// =============================================================================
-	// EXPORT :
-	// =============================================================================
-	[SerializeField]
-	private List<LevelDesc> _levelDescs = new List<LevelDesc>();
-
-	// =============================================================================
-	// INTERFACE :
-	// =============================================================================
-	public PhaseDesc GetPhaseDesc(string levelId, CyPhaseId phaseId)
-	{
-		for (int i = 0; i < _levelDescs.Count; ++i)
-		{
-			LevelDesc levelDesc = _levelDescs[i];
-			if (levelDesc.LevelId == levelId)
-			{
-				// PHASE_1 to PHASE_4 only; hyper is read through GetHyperDesc.
-				return levelDesc._phaseDescs[(int)phaseId];
-			}
-		}
-
-		Debug.LogError("Data for levelId [" + levelId + "] not found.");
-		return null;
-	}
-
-	public HyperDesc GetHyperDesc(string levelId)
-	{
-		for (int i = 0; i < _levelDescs.Count; ++i)
-		{
-			LevelDesc levelDesc = _levelDescs[i];
-			if (levelDesc.LevelId == levelId)
-			{
-				return levelDesc.Hyper;
-			}
-		}
-
-		Debug.LogError("Data for levelId [" + levelId + "] not found.");
-		return null;
-	}
-
-	// =============================================================================
-	// HELPER :
-	// =============================================================================
-	protected override void Awake()
-	{
-		base.Awake();
-		for (int i = 0; i < _levelDescs.Count; ++i)
-		{
-			// Built in phase order, so each index matches its CyPhaseId.
-			LevelDesc levelDesc = _levelDescs[i];
-			levelDesc._phaseDescs = new FixedList<PhaseDesc>(4);
-			levelDesc._phaseDescs.Add(levelDesc.Phase1);
-			levelDesc._phaseDescs.Add(levelDesc.Phase2);
-			levelDesc._phaseDescs.Add(levelDesc.Phase3);
-			levelDesc._phaseDescs.Add(levelDesc.Phase4);
-		}
-	}
-
-	// =============================================================================
-	// NESTED TYPE :
-	// =============================================================================
 	[Serializable]
 	public class PhaseDesc
 	{
@@ -80,22 +16,5 @@ public class CyLevelEffectPatternData : BaseBehaviour
 	public class HyperDesc
 	{
 		public Color Pattern;
-	}
-
-	[Serializable]
-	private class LevelDesc
-	{
-		public string    LevelId;
-		public PhaseDesc Phase1;
-		public PhaseDesc Phase2;
-		public PhaseDesc Phase3;
-		public PhaseDesc Phase4;
-		public HyperDesc Hyper;
-
-		/// <summary>
-		/// Not serialized, so it exists only once Awake has run.
-		/// </summary>
-		[NonSerialized]
-		public FixedList<PhaseDesc> _phaseDescs;
 	}
 }
