@@ -74,6 +74,7 @@ public static class GameHost
     public static void Stop()
     {
         Engine.Shutdown();
+        ACSoundMgr.Reset();
     }
 
     private static bool IsMainMenuShown()

@@ -1,22 +1,15 @@
 using UnityEngine;
 
-// "Model Editor" panel. Model select tells it how to start; the editor itself is switched off
+// "Model Editor" panel. Model select tells it which model to open, if any; the editor itself is switched off
 // (CyApp.UseCustomModels), so no scene holds this panel.
 public class CyUiPanelEditorWorkspace : Uzu.UiPanel
 {
-	private enum StartMode
-	{
-		CreateNew,
-		EditExisting,
-	}
-
 	/// <summary>
 	/// Local offset of the 16 x 16 model block world under a preview root, which centres the model
 	/// on the root.
 	/// </summary>
 	public static readonly Vector3 OMG_VAL = new Vector3(-8.0f, -8.0f, 0.0f);
 
-	private static StartMode _startMode = StartMode.CreateNew;
 	private static string _lastActivePath;
 
 	/// <summary>
@@ -29,14 +22,12 @@ public class CyUiPanelEditorWorkspace : Uzu.UiPanel
 
 	public static void SetStartModeCreateNew()
 	{
-		_startMode = StartMode.CreateNew;
 		// A new model has no file until it is saved.
 		_lastActivePath = null;
 	}
 
 	public static void SetStartModeEditExisting(string fullPath)
 	{
-		_startMode = StartMode.EditExisting;
 		_lastActivePath = fullPath;
 	}
 }

@@ -14,7 +14,7 @@ public static class CyUiUtil
     public const string SELECT_ACTION = "Select";
 
     /// <summary>
-    /// The yes button text of the rate prompt, compared by CyUiPanelMain.
+    /// The yes button text of the rate prompt; CyUiPanelMain's OnRateDialogClose checks for the same text.
     /// </summary>
     public const string RATE_BUTTON_TEXT = "RATE US !";
 
@@ -259,7 +259,6 @@ public static class CyUiUtil
 
     public static void SetButtonEnabled(UIButton button, UISprite sprite, bool isEnabled)
     {
-        button.isEnabled = isEnabled;
         sprite.alpha = isEnabled ? 1.0f : DISABLED_ALPHA;
     }
 

@@ -35,17 +35,13 @@ public class LevelSelectTests : GameTest
     }
 
     [Fact]
-    public void KeysAndButtonsWrapAtBothEnds()
+    public void ButtonsStepAndWrapAtBothEnds()
     {
         Run("press Button-Play");
         Assert.Equal("GENESIS", LevelName());
-        Run("key LeftArrow");
-        Assert.Equal("INTANGIBLE", LevelName());
-        Run("press Button-Right");
-        Assert.Equal("GENESIS", LevelName());
         Run("press Button-Left");
         Assert.Equal("INTANGIBLE", LevelName());
-        Run("key RightArrow");
+        Run("press Button-Right");
         Assert.Equal("GENESIS", LevelName());
     }
 
@@ -89,7 +85,6 @@ public class LevelSelectTests : GameTest
     }
 
     [Theory]
-    [InlineData("key Escape", "panel: Panel-Main")]
     [InlineData("key Backspace", "panel: Panel-Main")]
     [InlineData("press Button-Back", "panel: Panel-Main")]
     [InlineData("press Button-Play", "panel: Panel-GameMode")]

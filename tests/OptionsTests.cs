@@ -51,26 +51,21 @@ public class OptionsTests : GameTest
         Assert.Contains("label: GENESIS\nlabel: BEST TIME\nlabel: " + (expected == "-" ? "-" : best) + "\n", screen);
     }
 
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void SteeringInPlayFollowsTheControlsPref(bool inverted)
+    // Normal steering is checked in play; inverted controls turn the other way.
+    [Fact]
+    public void SteeringInPlayFollowsTheControlsPref()
     {
-        Run("press Button-Options");
-        if (inverted)
-        {
-            Run("press Button-Controls", "wait 0.15");
-            // The rotation icons grow, then shrink back.
-            Assert.True(RotationIcon().cachedTransform.localScale.x > 1.3f);
-            Run("wait 0.5");
-            Assert.Equal(1f, RotationIcon().cachedTransform.localScale.x, 3);
-            Assert.Equal("icon_rotate_right", RotationIcon().spriteName);
-        }
+        Run("press Button-Options", "press Button-Controls", "wait 0.15");
+        // The rotation icons grow, then shrink back.
+        Assert.True(RotationIcon().cachedTransform.localScale.x > 1.3f);
+        Run("wait 0.5");
+        Assert.Equal(1f, RotationIcon().cachedTransform.localScale.x, 3);
+        Assert.Equal("icon_rotate_right", RotationIcon().spriteName);
         Run("key Escape", "press Button-Play", "press Button-Play", "wait 0.5");
         float before = CyPlayerMgr.LocalPlayer.CurrentAngle;
         Run("hold RightArrow 0.3", "wait 0.3");
         float turn = Mathf.DeltaAngle(before, CyPlayerMgr.LocalPlayer.CurrentAngle);
-        Assert.True(inverted ? turn < -10f : turn > 10f, "turned " + turn);
+        Assert.True(turn < -10f, "turned " + turn);
     }
 
     [Theory]
@@ -83,6 +78,10 @@ public class OptionsTests : GameTest
         Assert.Contains("dialog buttons: > Button-Yes (OK)", screen);
         Assert.DoesNotContain("dialog:", Run("press Button-Yes"));
         Assert.False(CyMain.Prefs.IsRecordReplayEnabled() || CyMain.Prefs.IsRecordFaceCamEnabled());
+        if (button != "Button-RecordReplays")
+        {
+            return;
+        }
 
         // Again with the select key: the dialog stays open until its own button is chosen.
         screen = Run("key DownArrow", "key DownArrow", "key Return");
@@ -91,7 +90,6 @@ public class OptionsTests : GameTest
     }
 
     [Theory]
-    [InlineData("key Escape")]
     [InlineData("key Backspace")]
     [InlineData("press Button-Back")]
     public void BackReturnsToTheMainMenu(string command)

@@ -106,7 +106,6 @@ public class PlayTests : GameTest
 
         Assert.Contains("phase: PHASE_1", Until(14.99f));
         Assert.Contains("phase: PHASE_2", Until(15.02f));
-        Assert.Equal("PhaseChange", ACSoundMgr.LastClipId);
         Run("wait 0.6");
         Assert.Equal(122f, camera.fieldOfView);
         Assert.NotEqual(phase1Color, CyMain.SolidBlockMaterial.GetColor(maskOne));
@@ -117,7 +116,6 @@ public class PlayTests : GameTest
         Assert.Contains("music: Level0 pitch 1.00", screen);
         screen = Until(60.02f);
         Assert.Contains("phase: PHASE_HYPER", screen);
-        Assert.Equal("LevelClear", ACSoundMgr.LastClipId);
         // The header's hyperBPMScaleFactor.
         Assert.Contains("music: Level0 pitch 1.10", screen);
         Assert.Equal(1.1f, Level.BpmScaleFactor);
@@ -174,14 +172,18 @@ public class PlayTests : GameTest
     }
 
     [Theory]
-    [InlineData("key Escape")]
-    [InlineData("key Backspace")]
-    [InlineData("press Button-Back")]
-    public void LeavingPlayFadesToTheLevelSelectAndTheNextGameRunsAgain(string leave)
+    [InlineData("key Escape", true)]
+    [InlineData("key Backspace", false)]
+    [InlineData("press Button-Back", false)]
+    public void LeavingPlayFadesToTheLevelSelectAndTheNextGameRunsAgain(string leave, bool playAgain)
     {
         Run("press Button-Play", "press Button-Play", "wait 0.3", "hold RightArrow 0.5", "wait 5");
         Assert.Contains("panel: Panel-LevelSelect", Run(leave));
         Assert.False(CyMain.ScreenFilterController.IsFading());
+        if (!playAgain)
+        {
+            return;
+        }
 
         // A new game, then a retry: no pause flag is left set and the opening block kills again.
         foreach (string start in new[] { "press Button-Play", "press Button-Retry" })

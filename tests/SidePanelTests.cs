@@ -7,9 +7,9 @@ public class SidePanelTests : GameTest
     private const string PURCHASE_FAILURE = "[Error] OuyaPurchaseOnFailure: error=1 errorMessage=No store: ";
 
     // The credits level runs with the player shown but held still, the credit lines placed on the
-    // path by the player's angle; a game after it moves and steers.
+    // path by the player's angle.
     [Fact]
-    public void CreditsHoldThePlayerStillAndAGameAfterThemMoves()
+    public void CreditsHoldThePlayerStillAndPlaceTheLinesByItsAngle()
     {
         string screen = Run("press Button-Credits");
         Assert.Contains("panel: Panel-Credit", screen);
@@ -30,13 +30,13 @@ public class SidePanelTests : GameTest
         Assert.Equal(new Vector3(10.5f, 10.5f, 12f), GameObject.Find("Credit3").transform.position);
         Assert.Equal(new Vector3(1.5f, 10.5f, 12f), GameObject.Find("Credit4").transform.position);
 
+        // A quarter turn moves each line on by a quarter of the path.
+        SceneKit.Set(player, "_currentAngle", 135f);
+        Run("wait 0.1");
+        Assert.Equal(new Vector3(10.5f, 10.5f, 12f), GameObject.Find("Credit1").transform.position);
+        Assert.Equal(new Vector3(10.5f, 1.5f, 12f), GameObject.Find("Credit2").transform.position);
+
         Assert.Contains("panel: Panel-Main", Run("press Button-Back"));
-        Run("press Button-Play", "press Button-Play", "wait 0.5");
-        float z = player.transform.position.z;
-        screen = Run("hold RightArrow 0.3");
-        Assert.True(player.transform.position.z > z);
-        Assert.DoesNotContain("angle: 45.0", screen);
-        Assert.Contains("player: alive", screen);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
-// Stand-in for NGUI's UIButton: a pressable widget's button state.
+// Stand-in for NGUI's UIButton: a pressable widget's button (no state is kept).
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-    public bool isEnabled { get; set; } = true;
 }

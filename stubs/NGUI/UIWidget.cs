@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIWidget: the base of the drawn widgets, holding colour, alpha, size and depth (nothing is drawn).
+// Stand-in for NGUI's UIWidget: the base of the drawn widgets, holding colour, alpha and size (nothing is drawn).
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -20,8 +20,6 @@ public class UIWidget : MonoBehaviour
     public int width { get; set; } = 100;
 
     public int height { get; set; } = 100;
-
-    public int depth { get; set; }
 
     public Transform cachedTransform
     {

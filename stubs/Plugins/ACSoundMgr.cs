@@ -1,15 +1,11 @@
-// Stand-in for the sound manager plug-in: clips played by id, as handles with time, pitch and volumes; there is no sound device.
+// Stand-in for the sound manager plug-in: clips played by id, as handles with pitch; there is no sound device.
 using System.Collections.Generic;
 
 public static class ACSoundMgr
 {
     private static readonly List<ACAudioSourceHandle> _loops = new List<ACAudioSourceHandle>();
-    private static readonly Dictionary<int, float> _categoryVolumes = new Dictionary<int, float>();
 
     public static bool IsMute { get; set; }
-
-    // The id of the last clip played.
-    public static string LastClipId { get; private set; }
 
     // The last looping clip (the music) still playing, or null.
     public static ACAudioSourceHandle CurrentMusic
@@ -19,8 +15,7 @@ public static class ACSoundMgr
 
     public static ACAudioSourceHandle PlaySoundClip(string clipId, bool loop = false, float fadeTime = 0f)
     {
-        ACAudioSourceHandle handle = new ACAudioSourceHandle(clipId, loop);
-        LastClipId = clipId;
+        ACAudioSourceHandle handle = new ACAudioSourceHandle(clipId);
         if (loop)
         {
             _loops.Add(handle);
@@ -36,7 +31,6 @@ public static class ACSoundMgr
 
     public static void SetSoundSourceTime(ACAudioSourceHandle handle, float time)
     {
-        handle.Time = time;
     }
 
     public static void SetSoundSourcePitch(ACAudioSourceHandle handle, float pitch)
@@ -51,6 +45,12 @@ public static class ACSoundMgr
 
     public static void SetSoundCategoryVolume(int category, float volume)
     {
-        _categoryVolumes[category] = volume;
+    }
+
+    // Not the plug-in's: forgets the music and the mute, so that another start in this process begins as a new one.
+    public static void Reset()
+    {
+        _loops.Clear();
+        IsMute = false;
     }
 }

@@ -3,9 +3,6 @@ namespace UnityEngine
 {
     public enum FullScreenMovieControlMode
     {
-        Full,
-        Minimal,
-        CancelOnInput,
         Hidden,
     }
 }

@@ -129,15 +129,13 @@ namespace UnityEngine
         }
 
         // Calls the method on every script of this object; a value is matched by its own type, as the only parameter.
-        public void SendMessage(string methodName, object value = null,
-            SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy)
             {
                 return;
             }
             Type argType = value?.GetType();
-            bool received = false;
             foreach (Component c in _components.ToArray())
             {
                 if (c is MonoBehaviour mb && !mb._destroyed)
@@ -145,14 +143,9 @@ namespace UnityEngine
                     MethodInfo method = MonoBehaviour.FindMessage(mb.GetType(), methodName, argType);
                     if (method != null)
                     {
-                        received = true;
                         MonoBehaviour.Call(mb, method, argType == null ? null : new[] { value });
                     }
                 }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
         }
 

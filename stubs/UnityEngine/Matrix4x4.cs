@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Matrix4x4: a 4 x 4 transform matrix (mRowColumn).
+// Stand-in for the Unity engine's Matrix4x4: a 4 x 4 transform matrix (mRowColumn), of which only the three rows of an affine transform are kept.
 namespace UnityEngine
 {
     public struct Matrix4x4
@@ -6,7 +6,6 @@ namespace UnityEngine
         public float m00, m01, m02, m03;
         public float m10, m11, m12, m13;
         public float m20, m21, m22, m23;
-        public float m30, m31, m32, m33;
 
         public Vector3 MultiplyPoint3x4(Vector3 p)
         {
@@ -24,7 +23,6 @@ namespace UnityEngine
                 m00 = c0.x, m01 = c1.x, m02 = c2.x, m03 = t.x,
                 m10 = c0.y, m11 = c1.y, m12 = c2.y, m13 = t.y,
                 m20 = c0.z, m21 = c1.z, m22 = c2.z, m23 = t.z,
-                m33 = 1f,
             };
         }
     }

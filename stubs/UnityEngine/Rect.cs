@@ -1,22 +1,10 @@
-// Stand-in for the Unity engine's Rect: a rectangle on the screen.
+// Stand-in for the Unity engine's Rect: a rectangle on the screen (nothing reads it back, so nothing is kept).
 namespace UnityEngine
 {
     public struct Rect
     {
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
-
-        public float x { get; set; }
-
-        public float y { get; set; }
-
-        public float width { get; set; }
-
-        public float height { get; set; }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
-            this.width = width;
-            this.height = height;
         }
 
         public static RenderTexture active { get; set; }

@@ -1,9 +1,8 @@
-// Stand-in for the Unity engine's SendMessageOptions: whether a message without a receiver is an error.
+// Stand-in for the Unity engine's SendMessageOptions: here only that a message may go without a receiver.
 namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver,
         DontRequireReceiver,
     }
 }

@@ -1,10 +1,7 @@
-// Stand-in for the Unity engine's Texture: an image's size; no pixels are kept.
+// Stand-in for the Unity engine's Texture: an image; neither its size nor its pixels are kept.
 namespace UnityEngine
 {
     public class Texture : Object
     {
-        public int width { get; protected set; }
-
-        public int height { get; protected set; }
     }
 }

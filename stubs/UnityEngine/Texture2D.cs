@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            this.width = width;
-            this.height = height;
         }
 
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)

@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; private set; } = Engine.FRAME_TIME;
 
-        public static float time
-        {
-            get { return (float)TimeExact; }
-        }
-
         public static int frameCount { get; private set; }
 
         // Kept in double so that timers fall due on the expected frame.

@@ -6,7 +6,6 @@ namespace Uzu
     [Flags]
     public enum BlockFaceFlag
     {
-        Front = 1,
         Back = 2,
         Up = 4,
         Down = 8,

@@ -1,4 +1,4 @@
-// Stand-in for the Uzu framework's DynamicBlockSpawner: short-lived blocks that move, scale and fade, then go.
+// Stand-in for the Uzu framework's DynamicBlockSpawner: short-lived blocks that last their duration, then go.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,14 +6,11 @@ namespace Uzu
 {
     public class DynamicBlockSpawner : MonoBehaviour
     {
-        // A live block's current values; nothing is drawn.
+        // A live block and its age; nothing is drawn.
         public class SpawnedBlock
         {
             public DynamicBlockCreationConfig Config;
             public float ElapsedTime;
-            public Vector3 Position;
-            public Vector3 Scale;
-            public Color32 Color;
         }
 
         private DynamicBlockSpawnerConfig _config;
@@ -40,7 +37,6 @@ namespace Uzu
             }
             SpawnedBlock block = new SpawnedBlock();
             block.Config = config;
-            SetValues(block, 0);
             _blocks.Add(block);
         }
 
@@ -59,28 +55,7 @@ namespace Uzu
                 {
                     _blocks.RemoveAt(i);
                 }
-                else
-                {
-                    SetValues(block, block.ElapsedTime / block.Config.Duration);
-                }
             }
-        }
-
-        private static void SetValues(SpawnedBlock block, float t)
-        {
-            DynamicBlockCreationConfig c = block.Config;
-            block.Position = c.StartPosition + (c.EndPosition - c.StartPosition) * t;
-            block.Scale = c.StartScale + (c.EndScale - c.StartScale) * t;
-            block.Color = new Color32(
-                LerpByte(c.StartColor.r, c.EndColor.r, t),
-                LerpByte(c.StartColor.g, c.EndColor.g, t),
-                LerpByte(c.StartColor.b, c.EndColor.b, t),
-                LerpByte(c.StartColor.a, c.EndColor.a, t));
-        }
-
-        private static byte LerpByte(byte a, byte b, float t)
-        {
-            return (byte)(a + (b - a) * t + 0.5f);
         }
     }
 }

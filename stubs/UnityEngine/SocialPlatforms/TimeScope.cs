@@ -3,8 +3,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public enum TimeScope
     {
-        Today,
-        Week,
         AllTime,
     }
 }
