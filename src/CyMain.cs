@@ -407,9 +407,7 @@ public class CyMain : Uzu.Main
         cInput.SetKey("Right", "Joystick1Button1");
         cInput.SetKey("Right_2", "RightArrow");
         cInput.SetKey("Up", "UpArrow");
-        cInput.SetKey("Up_2", "UpArrow");
         cInput.SetKey("Down", "DownArrow");
-        cInput.SetKey("Down_2", "DownArrow");
         cInput.SetKey("Back", "Escape");
         cInput.SetKey("Cancel", "Backspace");
         cInput.SetKey(CyUiUtil.SELECT_ACTION, "Return");
