@@ -96,6 +96,16 @@ public class CyFollowCamera : BaseBehaviour
 		CyMain.LevelController.OnLevelStart += OnLevelStart;
 		CyMain.LevelController.OnPhaseChange += OnPhaseChange;
 	}
+
+	private void OnDestroy()
+	{
+		if (CyMain.Instance != null)
+		{
+			CyMain.LevelController.OnLevelLoad -= OnLevelLoad;
+			CyMain.LevelController.OnLevelStart -= OnLevelStart;
+			CyMain.LevelController.OnPhaseChange -= OnPhaseChange;
+		}
+	}
 	
 	private void OnLevelLoad(CyLevelEvent.LevelLoadContext context)
 	{

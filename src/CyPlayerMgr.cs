@@ -73,6 +73,9 @@ public class CyPlayerMgr : BaseBehaviour
 
     protected void OnDestroy()
     {
-        Instance = null;
+        if (_instance == this)
+        {
+            Instance = null;
+        }
     }
 }

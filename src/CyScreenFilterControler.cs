@@ -84,7 +84,10 @@ public class CyScreenFilterControler : Uzu.BaseBehaviour
 
             if (_onCompleteCallback != null)
             {
-                _onCompleteCallback();
+                // Cleared first: the callback runs once, and may start the next fade itself.
+                System.Action onCompleteCallback = _onCompleteCallback;
+                _onCompleteCallback = null;
+                onCompleteCallback();
             }
             else
             {

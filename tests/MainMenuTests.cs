@@ -42,6 +42,17 @@ public class MainMenuTests : GameTest
         Assert.Contains("panel: Panel-Main", Run("screen"));
     }
 
+    // A fade-out calls back once; when the callback starts no fade, the overlay goes and presses count.
+    [Fact]
+    public void AFadeOutCallsBackOnceAndThenLetsPressesThrough()
+    {
+        int calls = 0;
+        CyMain.ScreenFilterController.FadeOut(0.2f, () => calls++);
+        Run("wait 1");
+        Assert.Equal(1, calls);
+        Assert.Contains("panel: Panel-Options", Run("press Button-Options"));
+    }
+
     // The arrows follow the nav links (no link: the selection stays), only the selected label glows,
     // and the select key presses the selected item.
     [Fact]

@@ -171,6 +171,30 @@ public class PlayTests : GameTest
         Assert.Equal(BlockType.EMPTY, BlockAt(0, 0, z));
     }
 
+    // A scene that brings a second player manager leaves the first one in charge of the player.
+    [Fact]
+    public void ASecondPlayerManagerLeavesTheFirstInCharge()
+    {
+        CyPlayer player = CyPlayerMgr.LocalPlayer;
+        new GameObject("CyPlayerMgr", typeof(CyPlayerMgr));
+        Engine.Step();
+        Assert.Same(player, CyPlayerMgr.LocalPlayer);
+    }
+
+    // A destroyed follow camera is no longer called on the level's events.
+    [Fact]
+    public void ADestroyedFollowCameraLeavesTheLevelEvents()
+    {
+        CyFollowCamera camera = Camera.main.GetComponent<CyFollowCamera>();
+        Object.Destroy(camera);
+        Engine.Step();
+        foreach (string name in new[] { "OnLevelLoad", "OnLevelStart", "OnPhaseChange" })
+        {
+            System.Delegate handlers = (System.Delegate)SceneKit.Get(Level, name);
+            Assert.True(handlers == null || System.Array.TrueForAll(handlers.GetInvocationList(), handler => handler.Target != camera), name);
+        }
+    }
+
     [Theory]
     [InlineData("key Escape", true)]
     [InlineData("key Backspace", false)]
