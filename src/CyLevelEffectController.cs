@@ -137,6 +137,15 @@ public class CyLevelEffectController : BaseBehaviour
 		levelController.OnLevelLoad += OnLevelLoad;
 		levelController.OnPhaseChange += OnPhaseChange;
 	}
+
+	private void OnDestroy()
+	{
+		if (CyMain.Instance != null)
+		{
+			CyMain.LevelController.OnLevelLoad -= OnLevelLoad;
+			CyMain.LevelController.OnPhaseChange -= OnPhaseChange;
+		}
+	}
 	
 	private void OnLevelLoad(CyLevelEvent.LevelLoadContext context)
 	{

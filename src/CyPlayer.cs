@@ -178,6 +178,10 @@ public class CyPlayer : BaseBehaviour
     private void OnDestroy()
     {
         CyPlayerMgr.UnregisterPlayer(this);
+        if (CyMain.Instance != null)
+        {
+            CyMain.LevelController.OnPhaseChange -= OnPhaseChange;
+        }
     }
 
     private void Update()
