@@ -36,7 +36,7 @@ public class CyUiPanelCredit : Uzu.UiPanel
 
 	public override void OnUpdate()
 	{
-		if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton())
+		if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading())
 		{
 			BackToMainMenu();
 		}

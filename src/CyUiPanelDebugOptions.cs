@@ -28,7 +28,7 @@ public class CyUiPanelDebugOptions : Uzu.UiPanel
 
 	public override void OnUpdate()
 	{
-		if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton())
+		if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading())
 		{
 			BackToMainMenu();
 		}

@@ -166,7 +166,7 @@ public class CyUiPanelEditorSelect : Uzu.UiPanel
 			}
 		}
 		
-		if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton())
+		if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading())
 		{
 			BackToMainMenu();
 		}

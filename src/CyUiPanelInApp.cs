@@ -198,7 +198,7 @@ public class CyUiPanelInApp : UiPanel,
                 }
             }
 
-            if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton())
+            if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading())
             {
                 BackToMainMenu();
             }

@@ -91,7 +91,7 @@ public class CyUiPanelInstructions : UiPanel
 
     public override void OnUpdate ()
     {
-        if (CyUiUtil.CheckBackButton () || CyUiUtil.CheckCancelButton ())
+        if ((CyUiUtil.CheckBackButton () || CyUiUtil.CheckCancelButton ()) && !CyMain.ScreenFilterController.IsFading ())
         {
             BackToMainMenu ();
         }

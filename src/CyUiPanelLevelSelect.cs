@@ -239,7 +239,7 @@ public class CyUiPanelLevelSelect : UiPanel
             PlaySelectedLevel();
         }
 
-        if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton())
+        if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading())
         {
             BackToMainMenu();
         }

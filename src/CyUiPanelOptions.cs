@@ -373,7 +373,7 @@ public class CyUiPanelOptions : UiPanel
                 }
             }
 
-            if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) {
+            if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading()) {
                 BackToMainMenu();
             }
         }

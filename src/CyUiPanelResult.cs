@@ -158,7 +158,7 @@ public class CyUiPanelResult : UiPanel
         if (CyUiUtil.CheckSelectButton()) {
             Retry();
         }
-        if (CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) {
+        if ((CyUiUtil.CheckBackButton() || CyUiUtil.CheckCancelButton()) && !CyMain.ScreenFilterController.IsFading()) {
             Back();
         }
     }
