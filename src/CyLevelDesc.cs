@@ -40,7 +40,7 @@ public struct CyLevelDesc
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode ();
+		return _id != null ? _id.GetHashCode() : 0;
 	}
 
 	public static bool operator ==(CyLevelDesc lhs, CyLevelDesc rhs)

@@ -357,6 +357,7 @@ public class CyMain : Uzu.Main
                 WWW www = new WWW(fromFilePath);
                 yield return www;
                 System.IO.File.WriteAllBytes(toFilePath, www.bytes);
+                www.Dispose();
             }
             else
             {

@@ -62,9 +62,11 @@ public class CyScoreTextureMaker : Uzu.BaseBehaviour
         // frame so the camera has drawn into the render texture before it is read.
         yield return 0;
         yield return new WaitForEndOfFrame();
+        RenderTexture previousActive = RenderTexture.active;
         RenderTexture.active = _myRenderTexture;
         _resultTexture2d.ReadPixels(new Rect(0, 0, SCORE_TEXTURE_WIDTH, SCORE_TEXTURE_HEIGTH), 0, 0, false);
         _resultTexture2d.Apply();
+        RenderTexture.active = previousActive;
         // The callback always gets the same Texture2D instance, which the next generation
         // overwrites.
         _onGenerateTextureEnd(_resultTexture2d);
@@ -140,5 +142,11 @@ public class CyScoreTextureMaker : Uzu.BaseBehaviour
         _myRenderTexture = new RenderTexture(SCORE_TEXTURE_WIDTH, SCORE_TEXTURE_HEIGTH, 16, RenderTextureFormat.ARGB32);
         _myRenderTexture.Create();
         _renderCamera.targetTexture = _myRenderTexture;
+    }
+
+    void OnDestroy()
+    {
+        Destroy(_myRenderTexture);
+        Destroy(_resultTexture2d);
     }
 }

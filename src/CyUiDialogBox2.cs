@@ -63,6 +63,10 @@ public class CyUiDialogBox2 : BaseBehaviour
         _callback = callback;
         _pressedButtonText = string.Empty;
 
+        // A close still under way is dropped, so its end neither hides this dialog nor answers.
+        _isHiding = false;
+        EventDelegate.Remove(_tweenScale.onFinished, OnCloseAnimationEnd);
+
         DoOpenAnimation();
     }
 

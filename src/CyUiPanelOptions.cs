@@ -222,7 +222,7 @@ public class CyUiPanelOptions : UiPanel
 
             RefreshIcons();
 
-            CyUiUtil.ShowSingleButtonDialog(_singleButtonDialog, string.Empty, OnDialogOpen, OnSingleButtonDialogClose);
+            CyUiUtil.ShowSingleButtonDialog(_singleButtonDialog, "NO CAMERA PERMISSION.\nFACE CAM IS TURNED OFF.", OnDialogOpen, OnSingleButtonDialogClose);
         }
     }
 

@@ -29,6 +29,11 @@ public class EventDelegate
         return added;
     }
 
+    public static void Remove(List<EventDelegate> list, Callback callback)
+    {
+        list.RemoveAll(item => item._callback == callback);
+    }
+
     // Runs every delegate in the list; one-shot ones are removed before they run.
     public static void Execute(List<EventDelegate> list)
     {

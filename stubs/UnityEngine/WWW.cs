@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         public WWW(string url)
         {
@@ -13,5 +13,10 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get; }
+
+        // The bytes are plain managed memory: nothing to release.
+        public void Dispose()
+        {
+        }
     }
 }
