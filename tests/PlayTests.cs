@@ -191,7 +191,7 @@ public class PlayTests : GameTest
         foreach (string name in new[] { "OnLevelLoad", "OnLevelStart", "OnPhaseChange" })
         {
             System.Delegate handlers = (System.Delegate)SceneKit.Get(Level, name);
-            Assert.True(handlers == null || System.Array.TrueForAll(handlers.GetInvocationList(), handler => handler.Target != camera), name);
+            Assert.True(handlers == null || System.Array.TrueForAll(handlers.GetInvocationList(), handler => !ReferenceEquals(handler.Target, camera)), name);
         }
     }
 
