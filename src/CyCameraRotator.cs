@@ -32,7 +32,7 @@ public class CyCameraRotator
 		_previousTime = 0.0f;
 		_lastBeat = -1;
 		
-		// While paused(1), time is measured from this BGM time.
+		// While GAME is paused, time is measured from this BGM time.
 		_timeAtLastReset = CyMain.AudioController.BgmElapsedTime;
 	}
 		
@@ -45,7 +45,7 @@ public class CyCameraRotator
 		
 		float currentTime;
 		// DoPauseUpdate() で使用されているBgmElapsedTimeを使うように修正
-		if (CyMain.IsPaused(1))
+		if (CyMain.IsPaused(CyPauseFlag.GAME))
 			currentTime = CyMain.AudioController.BgmElapsedTime - _timeAtLastReset;
 		else
 			currentTime = CyMain.LevelController.ElapsedTime.AsFloat;

@@ -130,7 +130,7 @@ public class CyFollowCamera : BaseBehaviour
 	private void LateUpdate()
 	{
 		// クリア中の表現を変更
-		if (CyMain.IsPaused(2))
+		if (CyMain.IsPaused(CyPauseFlag.INPUT))
 			return;
 
 		// The rotator runs first, so a rotation it starts this frame is applied in the same frame.

@@ -308,7 +308,7 @@ public class CyMain : Uzu.Main
 
         _versionLabel.text = "VERSION 1.0.0";
 
-        Pause(2);
+        Pause(CyPauseFlag.INPUT);
 
         // Initialize starting UI screen.
         _panelManager.ChangeCurrentPanel("Panel-Main");

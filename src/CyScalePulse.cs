@@ -27,7 +27,7 @@ public class CyScalePulse : Uzu.BaseBehaviour
 
     private void DoUpdate()
     {
-        if (CyMain.IsPaused(8))
+        if (CyMain.IsPaused(CyPauseFlag.FRAME))
         {
             return;
         }
