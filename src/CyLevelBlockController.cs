@@ -70,7 +70,7 @@ public class CyLevelBlockController : Uzu.BaseBehaviour
                 config.EndColor = color;
                 config.StartColor = color;
 
-                config.Duration = 0.2f;
+                config.Duration = CyLevelConstants.DYNAMIC_BLOCK_ANIMATION_DURATION;
 
                 _controller.DynamicBlockSpawner.SpawnBlock(config);
 
@@ -94,12 +94,12 @@ public class CyLevelBlockController : Uzu.BaseBehaviour
         _activeHideBlocks.Clear();
 
         CyLevelFormat.Header header = context.CurrentLevelHeader;
-        _movingBlockTriggerDistanceInBlocks = header.blocksPerBeat * 1;
+        _movingBlockTriggerDistanceInBlocks = header.blocksPerBeat * CyLevelConstants.DYNAMIC_BLOCK_TRIGGER_DISTANCE_IN_BEATS;
     }
 
     private CyLevelController _controller;
 
     private int _movingBlockTriggerDistanceInBlocks;
 
-    private FixedList<Uzu.VectorI3> _activeHideBlocks = new FixedList<Uzu.VectorI3>(100);
+    private FixedList<Uzu.VectorI3> _activeHideBlocks = new FixedList<Uzu.VectorI3>(CyLevelConstants.DYNAMIC_BLOCK_MAX_COUNT);
 }

@@ -117,7 +117,7 @@ public class CyLevelController : BaseBehaviour
 		if (phaseId == CyPhaseId.PHASE_HYPER)
 		{
 			phaseId = CyPhaseId.PHASE_4;
-			offsetElapsedTime = (15 * 0.85f);
+			offsetElapsedTime = (CyLevelConstants.PHASE_INTERVAL_IN_SECONDS * 0.85f);
 		}
 
 		CyMain.AudioController.SetCurrentBgmPitch(1);
@@ -127,14 +127,14 @@ public class CyLevelController : BaseBehaviour
 		
 		// This must come after StartLevel, because DoLevelStart sets the clock back to 0. Example:
 		// PHASE_3 (index 2) gives 30s.
-		_elapsedTime = (int)phaseId * 15 + offsetElapsedTime;
+		_elapsedTime = (int)phaseId * CyLevelConstants.PHASE_INTERVAL_IN_SECONDS + offsetElapsedTime;
 		
 		var player = CyPlayerMgr.LocalPlayer;
 		player.DEBUG_ForceVelocityMovement();
 
 		float x, y;
 		CyPlayer.AngleToXYPosition(player.CurrentAngle, out x, out y);
-		player.CachedXform.localPosition = new Vector3(x, y, 5);
+		player.CachedXform.localPosition = new Vector3(x, y, CyLevelConstants.START_OFFSET_FROM_WORLD_EDGE);
 	}
 	
 	public void KillPlayer()
@@ -225,7 +225,7 @@ public class CyLevelController : BaseBehaviour
 		Vector3 min = _blockWorld.CachedXform.position;
 		// The level spans 12 x 12 blocks in x and y. Example: 0.35 blocks give max = min + 4.2, so
 		// the centre is 2.1 over and up. z is unchanged.
-		Vector3 max = min + _blockWorld.Config.BlockSize * new VectorI3(12, 12, 0);
+		Vector3 max = min + _blockWorld.Config.BlockSize * new VectorI3(CyLevelConstants.CHUNK_SIZE_IN_BLOCKS_X, CyLevelConstants.CHUNK_SIZE_IN_BLOCKS_Y, 0);
 		return (min + max) * 0.5f;
 	}
 	
@@ -256,9 +256,9 @@ public class CyLevelController : BaseBehaviour
 	{
 		if (CyRecordingService.IsFaceCamEnabled())
 		{
-			return 1.5f;
+			return CyLevelConstants.LEVEL_RESTART_TIME_ON_PLAYER_DEATH_WITH_FACECAM;
 		}
-		return 0.5f;
+		return CyLevelConstants.LEVEL_RESTART_TIME_ON_PLAYER_DEATH;
 	}
 	
 	private void Update()
@@ -433,9 +433,9 @@ public class CyLevelController : BaseBehaviour
 		_levelLoader = new CyLevelLoader();
 
 		BlockWorldConfig config = new BlockWorldConfig();
-		config.BlockSize = new Vector3(0.35f, 0.35f, 0.5f);
+		config.BlockSize = new Vector3(CyLevelConstants.BLOCK_SIZE_IN_METERS_XY, CyLevelConstants.BLOCK_SIZE_IN_METERS_XY, CyLevelConstants.BLOCK_SIZE_IN_METERS_Z);
 		config.ChunkSizeInBlocks = CyLevelConstants.CHUNK_SIZE_IN_BLOCKS;
-		config.MaxChunkRebuildCountPerFrame = 0;
+		config.MaxChunkRebuildCountPerFrame = CyLevelConstants.MAX_CHUNK_REBUILD_COUNT_PER_FRAME;
 		// This must match the length of the array from CreateDescs.
 		config.MaxBlockTypeCount = 7;
 		config.BlockDescs = this.CreateDescs();
@@ -467,7 +467,7 @@ public class CyLevelController : BaseBehaviour
 		_dynamicBlockSpawner = dynamicSpawnerObj.GetComponent<DynamicBlockSpawner>();
 		DynamicBlockSpawnerConfig dynamicSpawnerConfig = new DynamicBlockSpawnerConfig();
 		dynamicSpawnerConfig.Material = CyMain.DynamicBlockMaterial;
-		dynamicSpawnerConfig.MaxBlockCount = 100;
+		dynamicSpawnerConfig.MaxBlockCount = CyLevelConstants.DYNAMIC_BLOCK_MAX_COUNT;
 		_dynamicBlockSpawner.Initialize(dynamicSpawnerConfig);
 
 		// Added once in Awake, so these handlers stay subscribed for every load.
@@ -517,7 +517,7 @@ public class CyLevelController : BaseBehaviour
 		int nextphaseId = (int)_currentPhaseId + 1;
 		if (nextphaseId < 5)
 		{
-			float startTime = nextphaseId * 15f;
+			float startTime = nextphaseId * CyLevelConstants.PHASE_INTERVAL_IN_SECONDS;
 			if (_elapsedTime >= startTime)
 			{
 				_currentPhaseId = (CyPhaseId)nextphaseId;

@@ -178,7 +178,7 @@ public class CyLevelEffectController : BaseBehaviour
 		}
 
 		// Phase changes fade over 0.5s. Hyper toggles use 0.25s.
-		_currentColorLerpTime = 0.5f;
+		_currentColorLerpTime = CyLevelConstants.PHASE_COLOR_CHANGE_LERP_TIME;
 		ChangeUpdaterParameters(levelId, phaseId);
 	}
 
@@ -348,7 +348,7 @@ public class CyLevelEffectController : BaseBehaviour
 		
 		private void ToggleHyperColors(CyLevelEffectController controller)
 		{
-			controller._currentColorLerpTime = 0.25f;
+			controller._currentColorLerpTime = CyLevelConstants.HYPER_COLOR_CHANGE_LERP_TIME;
 			
 			if (_isInverted)
 			{

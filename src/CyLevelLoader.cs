@@ -60,7 +60,7 @@ public class CyLevelLoader
         {          
             LoadPartData( levelId );
 
-            int startingDelta = _header.blocksPerBeat * _header.openingBeatCount + 10;
+            int startingDelta = _header.blocksPerBeat * _header.openingBeatCount + CyLevelConstants.START_OFFSET_FROM_WORLD_EDGE_IN_BLOCKS;
             _currentWorldIndexZ = startingDelta;
 
             _currentPart = null;

@@ -66,7 +66,7 @@ public class CyPlayer : BaseBehaviour
         // Back to the start, as CySimplePlayer.Reset does: the camera follows this position, and the
         // chunk window follows the camera, before the next movement update.
         Vector3 localPos = CachedXform.localPosition;
-        CachedXform.localPosition = new Vector3(localPos.x, localPos.y, 5f);
+        CachedXform.localPosition = new Vector3(localPos.x, localPos.y, CyLevelConstants.START_OFFSET_FROM_WORLD_EDGE);
     }
 
     public float CurrentAngle
@@ -215,7 +215,7 @@ public class CyPlayer : BaseBehaviour
 
         _baseForwardMoveSpeed = blocksPerSec;
 
-        float circleCircumferenceInUnits = 36f * blockWorldBlockSize.x;
+        float circleCircumferenceInUnits = CyLevelConstants.BLOCK_COUNT_AROUND * blockWorldBlockSize.x;
         float circleRadiusInUnits = circleCircumferenceInUnits * 0.5f;
 
         float timeToCoverDepthAtInitialSpeedSeconds =
@@ -253,7 +253,7 @@ public class CyPlayer : BaseBehaviour
         if (_forwardMoveMode == ForwardMoveMode.MOVE_WITH_BPM)
         {
             float bgmElapsedTimeInSeconds = CyMain.AudioController.BgmElapsedTime;
-            newZ = 5.0f + bgmElapsedTimeInSeconds * _baseForwardMoveSpeed;
+            newZ = CyLevelConstants.START_OFFSET_FROM_WORLD_EDGE + bgmElapsedTimeInSeconds * _baseForwardMoveSpeed;
         }
         else
         {
@@ -265,7 +265,7 @@ public class CyPlayer : BaseBehaviour
 
                 if (_isLerpingForwardMoveSpeed)
                 {
-                    float elapsedTimeSinceHyper = levelController.ElapsedTime.AsFloat - 60f;
+                    float elapsedTimeSinceHyper = levelController.ElapsedTime.AsFloat - CyLevelConstants.CLEAR_TIME_IN_SECONDS;
                     float normalizedTime = Mathf.Clamp01(elapsedTimeSinceHyper / FORWARD_SPEED_LERP_TIME);
                     forwardSpeed = Mathf.Lerp(_baseForwardMoveSpeed, targetForwardMoveSpeed, normalizedTime);
 

@@ -30,7 +30,7 @@ public class CySimplePlayer : BaseBehaviour
     public void Reset()
     {
         Vector3 localPos = CachedXform.localPosition;
-        CachedXform.localPosition = new Vector3(localPos.x, localPos.y, 5f);
+        CachedXform.localPosition = new Vector3(localPos.x, localPos.y, CyLevelConstants.START_OFFSET_FROM_WORLD_EDGE);
 
         _currentAngle = _desiredAngle = 45f;
 

@@ -41,8 +41,7 @@ public struct CyTimeScore
 	{
 		get
 		{
-			// 6000 hundredths is 60 seconds.
-			return AsInt >= 6000;
+			return AsInt >= CyLevelConstants.CLEAR_TIME_IN_CENTI_SECONDS;
 		}
 	}
 }
