@@ -306,7 +306,7 @@ public class CyMain : Uzu.Main
             }
         }
 
-        _versionLabel.text = "VERSION 1.0.0";
+        _versionLabel.text = CyApp.VERSION;
 
         Pause(CyPauseFlag.INPUT);
 

@@ -75,7 +75,7 @@ public class CyUiPanelInApp : UiPanel,
         _player.Reset();
         _camera.DoImmediatePositionSnap = true;
         _camera.AutoRotate = true;
-        _camera.EnableFOVPulse(80f, 1.2f, 16);
+        _camera.EnableFOVPulse(CyUiPanelMain.CAMERA_BASE_FOV, CyUiPanelMain.CAMERA_SCALE_FACTOR, CyUiPanelMain.CAMERA_TIME_SCALE);
 
         // Special settings so the in app purchase screen
         // does not show the player model and trail

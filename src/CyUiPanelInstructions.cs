@@ -39,7 +39,7 @@ public class CyUiPanelInstructions : UiPanel
         _player.Reset ();
         _camera.DoImmediatePositionSnap = true;
         _camera.AutoRotate = true;
-        _camera.EnableFOVPulse(80f, 1.2f, 16);
+        _camera.EnableFOVPulse(CyUiPanelMain.CAMERA_BASE_FOV, CyUiPanelMain.CAMERA_SCALE_FACTOR, CyUiPanelMain.CAMERA_TIME_SCALE);
         CyPlayerMgr.LocalPlayer.SetModelVisibility(false);
         CyPlayerMgr.LocalPlayer.SetTrailEffectVisibility(false);
     }    

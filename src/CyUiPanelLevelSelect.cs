@@ -77,7 +77,7 @@ public class CyUiPanelLevelSelect : UiPanel
     // NON-SERIALIZED FIELDS
     // ------------------------------------------------------------------------
 
-    private FixedList<ImpulseType> _impulses = new FixedList<ImpulseType>(/*SIZE:*/2);
+    private FixedList<ImpulseType> _impulses = new FixedList<ImpulseType>((int)ImpulseType.ImpulseCount);
     private CyUiNavHelper _navHelper;
 
     private int _currentLevelIndex;

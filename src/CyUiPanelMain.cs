@@ -255,7 +255,7 @@ public class CyUiPanelMain : UiPanel
 
 	private void OnRateDialogClose(string buttonName)
 	{
-		if (buttonName == "RATE US !")
+		if (buttonName == CyUiUtil.RATE_BUTTON_TEXT)
 		{
 			CyUiUtil.ShowRatingView();
 		}

@@ -103,7 +103,7 @@ public class CyUiPanelOptions : UiPanel
         // 3d background camera zoom-in effect.
         _camera.DoImmediatePositionSnap = true;
         _camera.AutoRotate = true;
-        _camera.EnableFOVPulse(80, 1.20f, 16);
+        _camera.EnableFOVPulse(CyUiPanelMain.CAMERA_BASE_FOV, CyUiPanelMain.CAMERA_SCALE_FACTOR, CyUiPanelMain.CAMERA_TIME_SCALE);
 
         // Show/hide stuff on the player.
         CyPlayerMgr.LocalPlayer.SetModelVisibility(false);

@@ -14,7 +14,7 @@ public static class CyUiUtil
     public const string SELECT_ACTION = "Select";
 
     /// <summary>
-    /// The yes button text of the rate prompt; CyUiPanelMain's OnRateDialogClose checks for the same text.
+    /// The yes button text of the rate prompt; CyUiPanelMain's OnRateDialogClose checks for it.
     /// </summary>
     public const string RATE_BUTTON_TEXT = "RATE US !";
 
