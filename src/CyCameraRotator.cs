@@ -78,7 +78,7 @@ public class CyCameraRotator
 	}
 	
 	private void DoParameterAdjustmentUpdate(
-			CyLevelDesc currentLevelId, CyPhaseId currentPhaseId,
+			CyLevelDesc currentLevelDesc, CyPhaseId currentPhaseId,
 			float prevTime, float currentTime)
 	{
 			// No new rotation is chosen while one is still turning.
@@ -154,7 +154,7 @@ public class CyCameraRotator
 		return 90.0f;	// default: 90 deg
 	}
 		
-	private void StartRotation(int beatInterval, float rotationSpeed, float rotationInterval)
+	private void StartRotation(int beatIndex, float rotationSpeed, float rotationInterval)
 	{
 			// 回転方向はランダムに
 			_camera.RotationDegreesPerSecond = GetRandomSign() * rotationSpeed;
@@ -162,7 +162,7 @@ public class CyCameraRotator
 			_remainingRotationAmount = rotationInterval;
 			_camera.CurrentRotationMode = CyFollowCamera.RotationMode.AUTO;
 			// Stores the beat index, which the next interval check subtracts from.
-			_lastBeat = beatInterval;
+			_lastBeat = beatIndex;
 			
 			_isRotationActive = true;
 	}

@@ -43,7 +43,7 @@ public class CyLevelController : BaseBehaviour
 	public event CyLevelEvent.OnPlayerDeath    OnPlayerDeath;
 	
 	// ==============================================================================
-	// MyRegion :
+	// PROPERTIES :
 	// ==============================================================================
 	public bool   IsLevelLoaded    { get { return (_currentLevelHeader != null); } }
 	public bool   WasLevelReloaded { get { return _wasLevelReloaded; } }
@@ -51,12 +51,12 @@ public class CyLevelController : BaseBehaviour
 	// ==============================================================================
 	// INTERFACE :
 	// ==============================================================================
-	public void LoadLevel(CyLevelDesc levelId, CyPhaseId startPhase = CyPhaseId.PHASE_1)
+	public void LoadLevel(CyLevelDesc levelDesc, CyPhaseId startPhase = CyPhaseId.PHASE_1)
 	{
 		// This flag is cleared only on a fresh load. With it cleared, GetBgmStartTime returns 0
 		// instead of a random start time.
 		_wasLevelReloaded = false;
-		DoLoadImpl(levelId, startPhase);
+		DoLoadImpl(levelDesc, startPhase);
 	}
 
 	public void ReloadLevel()
@@ -66,12 +66,12 @@ public class CyLevelController : BaseBehaviour
 		DoLoadImpl(_currentLevelDesc);
 	}
 	
-	private void DoLoadImpl(CyLevelDesc levelId, CyPhaseId startPhase = CyPhaseId.PHASE_1)
+	private void DoLoadImpl(CyLevelDesc levelDesc, CyPhaseId startPhase = CyPhaseId.PHASE_1)
 	{
 		_blockWorldController.enabled = true;
-		_currentLevelDesc = levelId;
+		_currentLevelDesc = levelDesc;
 		// A non-null header is what IsLevelLoaded checks.
-		_currentLevelHeader = _levelLoader.Initialize(levelId, out _currentLevelCameraParam);
+		_currentLevelHeader = _levelLoader.Initialize(levelDesc, out _currentLevelCameraParam);
 		DoLevelLoad(_currentLevelHeader, startPhase);
 	}
 
@@ -339,7 +339,7 @@ public class CyLevelController : BaseBehaviour
 		{
 			CyLevelEvent.LevelLoadContext context;
 			context = new CyLevelEvent.LevelLoadContext();
-			context.CurrentLevelId = _currentLevelDesc;
+			context.CurrentLevelDesc = _currentLevelDesc;
 			context.CurrentLevelHeader = levelHeader;
 			OnLevelLoad(context);
 		}
@@ -361,7 +361,7 @@ public class CyLevelController : BaseBehaviour
 		{
 			CyLevelEvent.LevelStartContext context;
 			context = new CyLevelEvent.LevelStartContext();
-			context.CurrentLevelId = _currentLevelDesc;
+			context.CurrentLevelDesc = _currentLevelDesc;
 			context.CurrentLevelHeader = levelHeader;
 			OnLevelStart(context);
 		}

@@ -4,7 +4,7 @@
 public struct CyLevelDesc
 {
 	// ======================================================================
-	// MyRegion :
+	// Fields :
 	// ======================================================================
 	private readonly string _id;
 	private readonly string _path;
@@ -19,7 +19,7 @@ public struct CyLevelDesc
 	}
 
 	// ======================================================================
-	// MyRegion :
+	// Properties :
 	// ======================================================================
 	public string Id     { get { return _id; } }
 	public string Path { get { return _path; } }

@@ -312,18 +312,18 @@ public class CyLevelEffectController : BaseBehaviour
 			if (_isFirstUpdate)
 			{
 				// On the first hyper frame the music pitch is set to the hyper BPM scale.
-				float phaseBpm = levelController.BpmScaleFactor;
-				CyMain.AudioController.SetCurrentBgmPitch(phaseBpm);
+				float bpmScaleFactor = levelController.BpmScaleFactor;
+				CyMain.AudioController.SetCurrentBgmPitch(bpmScaleFactor);
 				_isFirstUpdate = false;
 			}
 
 			float elapsedTime = CyMain.AudioController.BgmElapsedTime;
 			// Seconds per beat. Example: 120 BPM at scale 1.25 gives 60 / 150 = 0.4s.
-			float deltaTime = 60 / (levelController.CurrentLevelHeader.BPM * levelController.BpmScaleFactor);
+			float secPerBeat = 60 / (levelController.CurrentLevelHeader.BPM * levelController.BpmScaleFactor);
 			// The first beat boundary after the last sampled time. Example: prev 1.9s, 0.4s beats
-			// gives count 5, boundary 2.0s. At most one beat is counted per frame.
-			int deltaCount = (int)(_prevTime / deltaTime) + 1;
-			float beatTime = deltaCount * deltaTime;
+			// gives index 5, boundary 2.0s. At most one beat is counted per frame.
+			int nextBeatIndex = (int)(_prevTime / secPerBeat) + 1;
+			float beatTime = nextBeatIndex * secPerBeat;
 			
 			if (beatTime > _prevTime && beatTime <= elapsedTime)
 			{

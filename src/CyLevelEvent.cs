@@ -20,13 +20,13 @@ public static class CyLevelEvent
 
 	public class LevelLoadContext
 	{
-		public CyLevelDesc          CurrentLevelId;
+		public CyLevelDesc          CurrentLevelDesc;
 		public CyLevelFormat.Header CurrentLevelHeader;
 	}
 
 	public class LevelStartContext
 	{
-		public CyLevelDesc          CurrentLevelId;
+		public CyLevelDesc          CurrentLevelDesc;
 		public CyLevelFormat.Header CurrentLevelHeader;
 	}
 

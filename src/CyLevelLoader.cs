@@ -56,9 +56,9 @@ public class CyLevelLoader
             }
         }
 
-        public PartStream( CyLevelDesc levelId )
+        public PartStream( CyLevelDesc levelDesc )
         {          
-            LoadPartData( levelId );
+            LoadPartData( levelDesc );
 
             int startingDelta = _header.blocksPerBeat * _header.openingBeatCount + CyLevelConstants.START_OFFSET_FROM_WORLD_EDGE_IN_BLOCKS;
             _currentWorldIndexZ = startingDelta;
@@ -156,12 +156,12 @@ public class CyLevelLoader
             }
         }
         
-        private void LoadPartData( CyLevelDesc levelId )
+        private void LoadPartData( CyLevelDesc levelDesc )
         {
-            TextAsset asset = Resources.Load( levelId.Path, typeof( TextAsset ) ) as TextAsset;
+            TextAsset asset = Resources.Load( levelDesc.Path, typeof( TextAsset ) ) as TextAsset;
             if (asset == null)
             {
-                Debug.LogError( "Unable to load level data: " + levelId.Path );
+                Debug.LogError( "Unable to load level data: " + levelDesc.Path );
                 return;
             }
 
@@ -174,7 +174,7 @@ public class CyLevelLoader
             {
                 Debug.LogError( "Attempting to load version [" + _header.version + "] level data. " +
                                 "Current version is [" + 13 + "]. " +
-                                "Please re-import: " + levelId.Path );
+                                "Please re-import: " + levelDesc.Path );
 
                 return;
             }
@@ -498,9 +498,9 @@ public class CyLevelLoader
         CyMain.LevelController.DoChunkLoadedImpl( context );
     }
 
-    public CyLevelFormat.Header Initialize( CyLevelDesc levelId, out CyLevelFormat.CameraParam cameraParam )
+    public CyLevelFormat.Header Initialize( CyLevelDesc levelDesc, out CyLevelFormat.CameraParam cameraParam )
     {
-        _partStream = new PartStream( levelId );
+        _partStream = new PartStream( levelDesc );
 
         cameraParam = _partStream.CameraParam;
         return _partStream.LevelHeader;

@@ -28,13 +28,13 @@ public class CyScoreTextureMaker : Uzu.BaseBehaviour
 
     public void GenerateScoreTesture(string stageName, string score, OnGenerateTextureEnd onGenerateTextureEnd)
     {
-        string message = "Textures/" + stageName;
-        Texture2D stageTexture = Resources.Load<Texture2D>(message);
+        string texturePath = "Textures/" + stageName;
+        Texture2D stageTexture = Resources.Load<Texture2D>(texturePath);
         // A missing stage texture stops here before anything is changed, and the callback is never
         // invoked.
         if (stageTexture == null)
         {
-            Debug.LogError("Unable to load texture: " + message);
+            Debug.LogError("Unable to load texture: " + texturePath);
             return;
         }
         if (CyPlayerMgr.LocalPlayer.IsUsingCustomModel)

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class CySocialService
 {
-	public delegate void SocialPostResult(bool _isSuccess);
+	public delegate void SocialPostResult(bool isSuccess);
 
 	public CySocialService()
 	{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CyUITextureGlowEffect : MonoBehaviour
 {
-	UISprite _texture;
+	UISprite _sprite;
 	Color _color;
 	float _value;
 	float _t;
@@ -10,8 +10,8 @@ public class CyUITextureGlowEffect : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		_texture = gameObject.GetComponent<UISprite>();
-		_color = _texture.color;
+		_sprite = gameObject.GetComponent<UISprite>();
+		_color = _sprite.color;
 	}
 
 	// Update is called once per frame
@@ -24,6 +24,6 @@ public class CyUITextureGlowEffect : MonoBehaviour
 		}
 		_t = 0.0f;
 		_value = _value == 1.0f ? 0.9f : 1.0f;
-		_texture.color = _color * _value;
+		_sprite.color = _color * _value;
 	}
 }

@@ -481,7 +481,7 @@ public class CyUiPanelEditorSelect : Uzu.UiPanel
 			this._defaultPlayerModelObject.SetActive(false);
 
 			// The loaded model is placed under the view root with unit scale, no rotation and the
-			// OMG_VAL offset.
+			// MODEL_VIEW_OFFSET position.
 			string selectedPath = this._modelPaths[this._currentModelIndex];
 			byte[] data = Uzu.BlockIO.ReadFile(selectedPath);
 			Uzu.BlockFormat.Data blockData = Uzu.BlockReader.Read(data);
@@ -489,7 +489,7 @@ public class CyUiPanelEditorSelect : Uzu.UiPanel
 			blockWorld.CachedXform.parent = this._modelViewRootXform;
 			blockWorld.CachedXform.localScale = Vector3.one;
 			blockWorld.CachedXform.localRotation = Quaternion.identity;
-			blockWorld.CachedXform.localPosition = CyUiPanelEditorWorkspace.OMG_VAL;
+			blockWorld.CachedXform.localPosition = CyUiPanelEditorWorkspace.MODEL_VIEW_OFFSET;
 		}
 		
         // Every change is saved, so browsing alone changes the model the player gets when the

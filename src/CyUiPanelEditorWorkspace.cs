@@ -8,7 +8,7 @@ public class CyUiPanelEditorWorkspace : Uzu.UiPanel
 	/// Local offset of the 16 x 16 model block world under a preview root, which centres the model
 	/// on the root.
 	/// </summary>
-	public static readonly Vector3 OMG_VAL = new Vector3(-8.0f, -8.0f, 0.0f);
+	public static readonly Vector3 MODEL_VIEW_OFFSET = new Vector3(-8.0f, -8.0f, 0.0f);
 
 	private static string _lastActivePath;
 

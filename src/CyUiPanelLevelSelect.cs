@@ -524,7 +524,7 @@ public class CyUiPanelLevelSelect : UiPanel
         _player.RequestMoveLeft ();
 
         _currentLevelIndex--;
-        // Wraps to the last level. Example: with 5 selectable levels, index 0 goes to 4.
+        // Wraps to the last level. Example: with 6 selectable levels, index 0 goes to 5.
         if (_currentLevelIndex < 0)
         {
             _currentLevelIndex = CyLevels.SELECTABLE_LEVELS.Length - 1;
