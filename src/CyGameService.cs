@@ -28,8 +28,7 @@ public class CyGameService
 
     public void ShowLeaderboard( string levelId )
     {
-        TimeScope timeScope = TimeScope.AllTime;
-        GameService.ShowLeaderboardUI( LevelIdToLeaderboardId( levelId ), timeScope );
+        GameService.ShowLeaderboardUI( LevelIdToLeaderboardId( levelId ), TimeScope.AllTime );
     }
 
     public void ReportScore( string levelId, CyTimeScore score )

@@ -105,9 +105,8 @@ public class CyInput : BaseBehaviour
 		// direction if the setting changes.
 		if (CyMain.Prefs.IsInputInverted())
 		{
-			ImpulseType inverted = (impulse == ImpulseType.IMPULSE_LEFT) ?
+			impulse = (impulse == ImpulseType.IMPULSE_LEFT) ?
 					ImpulseType.IMPULSE_RIGHT : ImpulseType.IMPULSE_LEFT;
-			impulse = inverted;
 		}
 		
 		// Both lists are parallel: the same index refers to the same press.
@@ -210,7 +209,7 @@ public class CyInput : BaseBehaviour
 		// Touch y counts from the bottom of the screen, so touches in the top 15% are ignored.
 		const float UP_DOWN_BORDER = 0.85f; // 85%
 		
-		float y = pos.y / (float)Screen.height;
+		float y = pos.y / Screen.height;
 		return y < UP_DOWN_BORDER;
 	}
 

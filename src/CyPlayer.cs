@@ -237,7 +237,7 @@ public class CyPlayer : BaseBehaviour
         if (!Mathf.Approximately(hAxis, 0.0f))
         {
             float speedDir = Mathf.Sign(hAxis);
-            _currentAngle += speedDir * _lateralMoveSpeedInDegrees * (float)Time.deltaTime;
+            _currentAngle += speedDir * _lateralMoveSpeedInDegrees * Time.deltaTime;
         }
         
         _currentAngle = Mathf.Repeat(_currentAngle, ANGLE_360);

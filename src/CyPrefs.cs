@@ -137,8 +137,7 @@ public class CyPrefs
     /// </summary>
     public bool IsRecordReplayEnabled()
     {
-        bool defaultValue = false;
-        return Prefs.GetBool( ID_IS_RECORD_REPLAY_ENABLED, defaultValue );
+        return Prefs.GetBool( ID_IS_RECORD_REPLAY_ENABLED, false );
     }
 
     /// <summary>

@@ -85,7 +85,7 @@ public class CyUiPanelEditorSelect : Uzu.UiPanel
 		this._player.Reset();
 
 		this._camera.DoImmediatePositionSnap = true;
-		this._camera.AutoRotate = (false);
+		this._camera.AutoRotate = false;
 		this._camera.DisableFOVPulse();
 
 		CyPlayerMgr.LocalPlayer.SetModelVisibility(false);
@@ -121,7 +121,7 @@ public class CyUiPanelEditorSelect : Uzu.UiPanel
 	public override void OnDeactivate()
 	{
 		this._camera.DisableFOVPulse();
-		this._camera.AutoRotate = (false);
+		this._camera.AutoRotate = false;
 
 		CyUiPanelMain.EnableSimplePlayer(_player, _camera, false);
 

@@ -590,8 +590,7 @@ public class CyUiPanelLevelSelect : UiPanel
 
     private CyLevelDesc GetCurrentLevelDesc()
     {
-        CyLevelDesc levelDesc = CyLevels.SELECTABLE_LEVELS[_currentLevelIndex];
-        return levelDesc;
+        return CyLevels.SELECTABLE_LEVELS[_currentLevelIndex];
     }
 
     private bool IsCurrentLevelLocked()
